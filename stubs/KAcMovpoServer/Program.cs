@@ -20,7 +20,7 @@ namespace KAcMovpoServer
         public static ServiceHost Abrir(int puerto, string nombre)
         {
             ServiceHost host = new ServiceHost(typeof(KAcMovpoServicio));
-            host.AddServiceEndpoint(typeof(KAcMovpoBD.ServiceReference.IKAcMovpoWCF), new NetTcpBinding(SecurityMode.None),
+            host.AddServiceEndpoint(typeof(KAcMovpoBD.ServiceReference.IKAcMovpoWCF), new NetTcpBinding(SecurityMode.Transport),
                 "net.tcp://localhost:" + puerto + "/" + nombre);
             host.Open();
             return host;
