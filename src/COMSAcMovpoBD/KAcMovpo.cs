@@ -14,7 +14,7 @@ namespace KAcMovpoBD
     [Guid("7D690FD1-1733-4AB3-975C-2322928B5F88")]
     public interface IKAcMovpo
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string servidor, string servicio);
         int ProgramLogin(Object p_data_in, out Object p_data_out, out string p_txtError);
         int Generic(Object pDataIN, out Object pDataOUT);
         System.DateTime BuscarFechaServidor();
@@ -35,26 +35,26 @@ namespace KAcMovpoBD
         private Object g_data_in;
         private Object g_data_out;
         private string g_Txterror;
-        private string g_valueA;
-        private string g_valueB;
+        private string g_servidor;
+        private string g_servicio;
         string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
         public KAcMovpo()
         {
         }
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_servidor, g_servicio);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
                 throw new System.Runtime.InteropServices.COMException(g_Txterror);
             }
         }
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string servidor, string servicio)
         {
 
-            g_valueA = valueA;
-            g_valueB = valueB;
-            this.com = new KactusDiscovery.ServiceWrapper<ServiceReference.IKAcMovpoWCF>(valueA, valueB).Channel;
+            g_servidor = servidor;
+            g_servicio = servicio;
+            this.com = new KactusDiscovery.ServiceWrapper<ServiceReference.IKAcMovpoWCF>(servidor, servicio).Channel;
 
         }
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
