@@ -433,8 +433,7 @@ namespace KAcMovpoBD
             try
             {
                 object[] DataIn = (object[])pDataIN;
-                int lResultado = com.GenerarRMT(DataIn);
-                return lResultado;
+                return com.GenerarRMT(DataIn);
             }
             catch (System.ServiceModel.FaultException ee)
             {
